@@ -192,9 +192,12 @@ namespace RxAccordionControlLib
 
                         //create entry control
                         var entryControl = this.CreateEntryControl(setting, group.Key);
-                        Grid.SetRow(entryControl, row);
-                        Grid.SetColumn(entryControl, 1);
-                        internalGrid.Children.Add(entryControl);
+                        if (entryControl != null)
+                        {
+                            Grid.SetRow(entryControl, row);
+                            Grid.SetColumn(entryControl, 1);
+                            internalGrid.Children.Add(entryControl);
+                        }
 
                         row++;
                     }
@@ -612,6 +615,7 @@ namespace RxAccordionControlLib
                     textBox.Tag = settingGroup;
                     textBox.Name = "txt_" + settingGroup + "_" + setting.Id;
                     textBox.MaxWidth = 387;
+                    textBox.Text = Convert.ToString(setting.CurrentValue);
                     textBox.LostFocus += new RoutedEventHandler(txtBox_LostFocus);
 
                     if (setting.Max != null)
