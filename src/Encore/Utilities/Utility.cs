@@ -16,7 +16,7 @@ namespace Encore.Utilities
         public static bool IsNumeric(string value, CultureInfo culture)
         {
             double number;
-            return double.TryParse(value, NumberStyles.Any, culture, out number);
+            return double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, culture, out number);
         }
     }
 }
