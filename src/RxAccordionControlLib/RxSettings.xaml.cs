@@ -464,6 +464,7 @@ namespace RxAccordionControlLib
 
             this.gridSettingsHost.Children.Clear();
             this.gridSettingsHost.RowDefinitions.Clear();
+            this.gridSettingsHost.ColumnDefinitions.Clear();
         }
 
         /// <summary>
@@ -910,10 +911,11 @@ namespace RxAccordionControlLib
                 comboBox.ItemsSource = newList;
                 comboBox.DisplayMemberPath = "Key";
                 comboBox.SelectedValuePath = "Value";
+                object currentValue = setting.CurrentValue is KeyValuePair<string, object> ? ((KeyValuePair<string, object>)setting.CurrentValue).Value : setting.CurrentValue;
 
                 foreach (var item in comboBox.Items)
                 {
-                    if ((string)((KeyValuePair<string, object>)item).Key == (string)((KeyValuePair<string, object>)setting.CurrentValue).Key)
+                    if (((KeyValuePair<string, object>)item).Value.ToString() == currentValue.ToString())
                     {
                         comboBox.SelectedItem = item;
                     }
