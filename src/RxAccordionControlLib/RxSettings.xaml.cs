@@ -204,11 +204,11 @@ namespace RxAccordionControlLib
 
                     int vorder = 0;
                     if (group.Value.VOrder > 1)
-                        vorder = group.Value.VOrder + rowNeeded - 1;
+                        vorder = (group.Value.VOrder - 1) * 2;
 
                     int horder = 0;
                     if (group.Value.HOrder > 1)
-                        horder = group.Value.HOrder + colNeeded - 1;
+                        horder = (group.Value.HOrder - 1) * 2;
                     Grid.SetRow(internalGrid, vorder);
                     Grid.SetColumn(internalGrid, horder);
                     internalGrid.VerticalAlignment = VerticalAlignment.Stretch;
@@ -915,7 +915,7 @@ namespace RxAccordionControlLib
 
                 foreach (var item in comboBox.Items)
                 {
-                    if (((KeyValuePair<string, object>)item).Value.ToString() == currentValue.ToString())
+                    if (currentValue != null && ((KeyValuePair<string, object>)item).Value.ToString() == currentValue.ToString())
                     {
                         comboBox.SelectedItem = item;
                     }
@@ -940,7 +940,7 @@ namespace RxAccordionControlLib
             setting.CurrentValue = setCurrentValue;
 
             object comp;
-            if (setting.CurrentValue.GetType() == typeof(KeyValuePair<string, object>))
+            if (setting.CurrentValue is KeyValuePair<string, object>)
             {
                 var kp = (KeyValuePair<string, object>)setting.CurrentValue;
                 comp = kp.Value;
@@ -952,7 +952,7 @@ namespace RxAccordionControlLib
 
             foreach (var item in comboBox.Items)
             {
-                if (((KeyValuePair<string, object>)item).Value.ToString() == comp.ToString())
+                if (comp != null && ((KeyValuePair<string, object>)item).Value.ToString() == comp.ToString())
                 {
                     comboBox.SelectedValue = ((KeyValuePair<string, object>)item).Value;
                     break;
