@@ -132,8 +132,8 @@ namespace RxAccordionControlLib
 
             foreach (KeyValuePair<string, DeviceDisplaySettingGroup> group in deviceDefinition.DisplaySettingsGroups)
             {
-                var visibleSettings = group.Value.DisplaySettings.Where(s => s.Visible == false);
-                if (visibleSettings == null || visibleSettings.Count() != group.Value.DisplaySettings.Count())
+                var hiddenSettings = group.Value.DisplaySettings.Where(s => s.Visible == false);
+                if (hiddenSettings == null || hiddenSettings.Count() != group.Value.DisplaySettings.Count())
                 {
                     var internalGrid = new Grid();
                     var displayColumn = new ColumnDefinition();
@@ -153,13 +153,13 @@ namespace RxAccordionControlLib
                         internalGrid.RowDefinitions.Add(rowDefinition);
                     }
 
-                    var displaySettingGroup = string.Empty;
-                    if (!this.translations.TryGetValue(group.Value.Id, out displaySettingGroup))
+                    var groupTitle = string.Empty;
+                    if (!this.translations.TryGetValue(group.Value.Id, out groupTitle))
                     {
-                        displaySettingGroup = group.Value.Id;
+                        groupTitle = group.Value.Id;
                     }
 
-                    var groupLabel = CreateTitleLabel(displaySettingGroup);
+                    var groupLabel = CreateTitleLabel(groupTitle);
                     Grid.SetRow(groupLabel, 0);
                     Grid.SetColumn(groupLabel, 0);
                     Grid.SetColumnSpan(groupLabel, 2);
@@ -239,11 +239,11 @@ namespace RxAccordionControlLib
 
             if (string.IsNullOrEmpty(settingGroup))
             {
-                foreach (DeviceDisplaySettingGroup displaySetting in this.deviceDefinition.DisplaySettingsGroups.Values)
+                foreach (DeviceDisplaySettingGroup group in this.deviceDefinition.DisplaySettingsGroups.Values)
                 {
                     try
                     {
-                        ret = displaySetting.DisplaySettings.Where(x => string.Compare(x.Id, settingID, ignoreCase: true) == 0).FirstOrDefault();
+                        ret = group.DisplaySettings.Where(x => string.Compare(x.Id, settingID, ignoreCase: true) == 0).FirstOrDefault();
                         if (ret != null)
                             break;
                     }
@@ -262,11 +262,11 @@ namespace RxAccordionControlLib
                 //if not in the specified group, then look everywhere.
                 if (ret == null)
                 {
-                    foreach (DeviceDisplaySettingGroup displaySetting in this.deviceDefinition.DisplaySettingsGroups.Values)
+                    foreach (DeviceDisplaySettingGroup group in this.deviceDefinition.DisplaySettingsGroups.Values)
                     {
                         try
                         {
-                            var dispalySettings = displaySetting.DisplaySettings;
+                            var dispalySettings = group.DisplaySettings;
                             ret = dispalySettings.Where(x => string.Compare(x.Id, settingID, ignoreCase: true) == 0).FirstOrDefault();
                             if (ret != null)
                                 break;
@@ -290,15 +290,15 @@ namespace RxAccordionControlLib
             if (string.IsNullOrEmpty(settingGroup))
             {
                 DeviceDisplaySetting ret = new DeviceDisplaySetting();
-                foreach (DeviceDisplaySettingGroup displaySetting in this.deviceDefinition.DisplaySettingsGroups.Values)
+                foreach (DeviceDisplaySettingGroup group in this.deviceDefinition.DisplaySettingsGroups.Values)
                 {
                     try
                     {
-                        var dispalySettings = displaySetting.DisplaySettings;
+                        var dispalySettings = group.DisplaySettings;
                         ret = dispalySettings.Where(x => string.Compare(x.Id, setting.Id, ignoreCase: true) == 0).FirstOrDefault();
                         if (ret != null)
                         {
-                            settingGroup = displaySetting.Id;
+                            settingGroup = group.Id;
                             break;
                         }
                     }
@@ -828,16 +828,16 @@ namespace RxAccordionControlLib
                 return;
 
             var settingsGroup = combobox.Tag.ToString();
-            var selectionType = e.AddedItems[0];
+            var selectedItem = e.AddedItems[0];
             object value;
-            if (selectionType.GetType() == typeof(KeyValuePair<string, object>))
+            if (selectedItem.GetType() == typeof(KeyValuePair<string, object>))
             {
-                var kp = (KeyValuePair<string, object>)selectionType;
+                var kp = (KeyValuePair<string, object>)selectedItem;
                 value = kp.Value;
             }
             else
             {
-                value = selectionType;
+                value = selectedItem;
             }
 
             var split = combobox.Name.Split('_');

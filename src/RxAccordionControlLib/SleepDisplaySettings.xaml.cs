@@ -201,7 +201,7 @@ namespace RxAccordionControlLib
             int row = 0;
             
             int rxIndex = 0;
-            foreach (DeviceUIPrescriptionDefinition dssGroup in deviceDefinitions)
+            foreach (DeviceUIPrescriptionDefinition deviceDefinition in deviceDefinitions)
             {
                 if (rxIndex > 0)
                 {
@@ -240,11 +240,11 @@ namespace RxAccordionControlLib
                     gridToUse.RowDefinitions.Add(CreateRowDefinition());
                 }
 
-                foreach (DeviceDisplaySettingGroup dss in dssGroup.DisplaySettingsGroups.Values)
+                foreach (DeviceDisplaySettingGroup settingGroup in deviceDefinition.DisplaySettingsGroups.Values)
                 {
                     // verify that some settings are visible since if they are not visible then we have no reason to show the group
-                    IEnumerable<DeviceDisplaySetting> visibleSettings = dss.DisplaySettings.Where(s => !s.Visible);
-                    if (visibleSettings == null || visibleSettings.Count() != dss.DisplaySettings.Count())
+                    IEnumerable<DeviceDisplaySetting> hiddenSettings = settingGroup.DisplaySettings.Where(s => !s.Visible);
+                    if (hiddenSettings == null || hiddenSettings.Count() != settingGroup.DisplaySettings.Count())
                     {
                         row = gridToUse.RowDefinitions.Count;
                         RowDefinition groupIdRow = CreateRowDefinition();
@@ -252,21 +252,21 @@ namespace RxAccordionControlLib
 
                         // group id
                         string groupId;
-                        if (!translations.TryGetValue(dss.Id, out groupId))
+                        if (!translations.TryGetValue(settingGroup.Id, out groupId))
                         {
-                            groupId = dss.Id;
+                            groupId = settingGroup.Id;
                         }
 
                         CreateTitleLabel(groupId, row, gridToUse);
                         int groupRow = row + 1;
 
-                        for (int i = 0; i < dss.DisplaySettings.Count + 1; i++)
+                        for (int i = 0; i < settingGroup.DisplaySettings.Count + 1; i++)
                         {
                             RowDefinition dispSettingRow = CreateRowDefinition();
 
-                            if (i < dss.DisplaySettings.Count)
+                            if (i < settingGroup.DisplaySettings.Count)
                             {
-                                DeviceDisplaySetting displaySetting = dss.DisplaySettings[i];
+                                DeviceDisplaySetting displaySetting = settingGroup.DisplaySettings[i];
 
                                 // only create it if its visable
                                 if (displaySetting.Enabled && displaySetting.Visible)
@@ -274,13 +274,13 @@ namespace RxAccordionControlLib
                                     gridToUse.RowDefinitions.Add(dispSettingRow);
 
                                     // attribute
-                                    string dds;
-                                    if (!translations.TryGetValue(displaySetting.Id, out dds))
+                                    string displayLabelText;
+                                    if (!translations.TryGetValue(displaySetting.Id, out displayLabelText))
                                     {
-                                        dds = displaySetting.Id;
+                                        displayLabelText = displaySetting.Id;
                                     }
 
-                                    CreateDisplayLabel(dds, groupRow, gridToUse);
+                                    CreateDisplayLabel(displayLabelText, groupRow, gridToUse);
 
                                     string value = string.Empty;
 
@@ -328,7 +328,7 @@ namespace RxAccordionControlLib
                                         value = displaySetting.CurrentValue.ToString();
                                     }
                                     
-                                    string nameText = dss.Id + "_" + displaySetting.Id;
+                                    string nameText = settingGroup.Id + "_" + displaySetting.Id;
 
                                     CreateValueDisplayLabel(value, groupRow, gridToUse, nameText);
                                     groupRow++;

@@ -204,11 +204,11 @@ namespace RxAccordionControlLib
 
                 foreach (var uiSettingGroup in deviceUiPrescriptionDefinition.DisplaySettingsGroups.Values)
                 {
-                    var tempGroup = uiSettingGroup.DisplaySettings.Where(s => !s.Visible);
+                    var hiddenSettings = uiSettingGroup.DisplaySettings.Where(s => !s.Visible);
 
-                    if (tempGroup != null)
+                    if (hiddenSettings != null)
                     {
-                        if (tempGroup.Count() != uiSettingGroup.DisplaySettings.Count())
+                        if (hiddenSettings.Count() != uiSettingGroup.DisplaySettings.Count())
                         {
                             currentRow = gridToUse.RowDefinitions.Count;
                             RowDefinition currentRowDefinition = this.CreateRowDefinition();
