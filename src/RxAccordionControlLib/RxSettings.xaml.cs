@@ -102,12 +102,10 @@ namespace RxAccordionControlLib
             for (int index = 0; index < colTotal; index++)
             {
                 var colDef = new ColumnDefinition();
-                GridLength gridLengthColumn = new GridLength(80, GridUnitType.Auto);
-                colDef.Width = gridLengthColumn;
+                colDef.Width = new GridLength(80, GridUnitType.Auto);
                 if (index % 2 == 1) //Add a column for filler
                 {
-                    GridLength gridLengthColumn2 = new GridLength(20, GridUnitType.Pixel);
-                    colDef.Width = gridLengthColumn2;
+                    colDef.Width = new GridLength(20, GridUnitType.Pixel);
                 }
                 this.gridSettingsHost.ColumnDefinitions.Add(colDef);
             }
@@ -116,8 +114,7 @@ namespace RxAccordionControlLib
             for (int index = 0; index < rowTotal; index++)
             {
                 var rowDef = new RowDefinition();
-                GridLength gridLengthRow = new GridLength(80, GridUnitType.Auto);
-                rowDef.Height = gridLengthRow;
+                rowDef.Height = new GridLength(80, GridUnitType.Auto);
                 this.gridSettingsHost.RowDefinitions.Add(rowDef);
 
                 if (index % 2 == 1) //Add a row for filler
@@ -137,12 +134,10 @@ namespace RxAccordionControlLib
                 {
                     var internalGrid = new Grid();
                     var displayColumn = new ColumnDefinition();
-                    GridLength displayColumnWidth = new GridLength(.27, GridUnitType.Star);
-                    displayColumn.Width = displayColumnWidth;
+                    displayColumn.Width = new GridLength(.27, GridUnitType.Star);
 
                     var entryColumn = new ColumnDefinition();
-                    GridLength entryColumnWidth = new GridLength(.73, GridUnitType.Star);
-                    entryColumn.Width = entryColumnWidth;
+                    entryColumn.Width = new GridLength(.73, GridUnitType.Star);
 
                     internalGrid.ColumnDefinitions.Add(displayColumn);
                     internalGrid.ColumnDefinitions.Add(entryColumn);
@@ -215,11 +210,10 @@ namespace RxAccordionControlLib
                     internalGrid.HorizontalAlignment = HorizontalAlignment.Stretch;
                     gridSettingsHost.Children.Add(internalGrid);
 
-                    var spanValue = ((float)group.Value.ColumnSpan / 10f);
+                    var spanValue = group.Value.ColumnSpan / 10f;
                     var span = spanValue * spaceLeftOverForStartColumns * 100;
-                    GridLength gridLengthStarSize = new GridLength(span, GridUnitType.Star);
 
-                    this.gridSettingsHost.ColumnDefinitions[horder].Width = gridLengthStarSize;
+                    this.gridSettingsHost.ColumnDefinitions[horder].Width = new GridLength(span, GridUnitType.Star);
                 }
             }
         }
@@ -337,8 +331,7 @@ namespace RxAccordionControlLib
                 }
             }
 
-            int settingIndex = 0;
-            settingIndex = this.deviceDefinition.DisplaySettingsGroups[settingGroup].DisplaySettings.FindIndex(x => String.Compare(x.Id, setting.Id, true) == 0);
+            int settingIndex = this.deviceDefinition.DisplaySettingsGroups[settingGroup].DisplaySettings.FindIndex(x => String.Compare(x.Id, setting.Id, true) == 0);
 
             //the keys are case sensitive so need to get the id from the setting.
             this.deviceDefinition.DisplaySettingsGroups[settingGroup].DisplaySettings[settingIndex] = setting;
@@ -623,8 +616,7 @@ namespace RxAccordionControlLib
                     {
                         try
                         {
-                            int maxLength = Convert.ToInt32(setting.Max);
-                            textBox.MaxLength = maxLength;
+                            textBox.MaxLength = Convert.ToInt32(setting.Max);
                         }
                         catch (Exception e) { Log.LogError("Error setting the max lenght of an Rx textbox entry control.", e, MethodBase.GetCurrentMethod().DeclaringType); }
                     }

@@ -325,9 +325,7 @@ namespace RxAccordionControlLib
         private RowDefinition CreateRowDefinition()
         {
             RowDefinition row = new RowDefinition();
-
-            GridLength gridLength = new GridLength(5, GridUnitType.Auto);
-            row.Height = gridLength;
+            row.Height = new GridLength(5, GridUnitType.Auto);
 
             return row;
         }
